@@ -82,6 +82,9 @@ namespace TelemoteTray
         private System.Windows.Forms.Button sftponbutton;
         private System.Windows.Forms.Button displayoffbutton;
         private System.Windows.Forms.Button displayonbutton;
+        private System.Windows.Forms.Label label4;
+        private System.Windows.Forms.Button cloudonbutton;
+        private System.Windows.Forms.Button cloudoffbutton;
         private System.Windows.Forms.Button applybutton;
         private System.Windows.Forms.Button cancelbutton;
         private System.Windows.Forms.Button Savebutton;
@@ -197,6 +200,20 @@ namespace TelemoteTray
             {
                 this.displayonbutton.Enabled = true;
                 this.displayoffbutton.Enabled = false;
+            }
+
+            // Unlike the others, a missing or empty cloud value counts as off, so a new install
+            // starts in LAN mode.
+            if (cloud != null && cloud.ToUpper() == "YES")
+            {
+                this.cloudonbutton.Enabled = false;
+                this.cloudoffbutton.Enabled = true;
+                _cloud = true;
+            }
+            else
+            {
+                this.cloudonbutton.Enabled = true;
+                this.cloudoffbutton.Enabled = false;
             }
             // A missing or empty value defaults to admin-only. Any value other than "adminonly"
             // (case ignored) leaves the box unchecked.
@@ -327,8 +344,8 @@ namespace TelemoteTray
             LogServices.log("Mark Display On.");
             this.displayonbutton.Enabled = false;
             this.displayoffbutton.Enabled = true;
-            this.optionChnaged ^= 3;
-            this.applyChanged ^= 3;
+            this.optionChnaged ^= 8;
+            this.applyChanged ^= 8;
             // Only the display buttons touch restartFlag. A nonzero value makes Apply restart the
             // service.
             this.restartFlag ^= 3;
@@ -347,8 +364,8 @@ namespace TelemoteTray
             LogServices.log("Mark Display Off.");
             this.displayonbutton.Enabled = true;
             this.displayoffbutton.Enabled = false;
-            this.optionChnaged ^= 3;
-            this.applyChanged ^= 3;
+            this.optionChnaged ^= 8;
+            this.applyChanged ^= 8;
             this.restartFlag ^= 3;
             this.Savebutton.Enabled = this.optionChnaged > 0;
             this.applybutton.Enabled = this.applyChanged > 0;
@@ -363,6 +380,8 @@ namespace TelemoteTray
         {
             this._cloud = true;
             LogServices.log("Mark Cloud On.");
+            this.cloudonbutton.Enabled = false;
+            this.cloudoffbutton.Enabled = true;
             this.optionChnaged ^= 4;
             this.applyChanged ^= 4;
             this.Savebutton.Enabled = this.optionChnaged > 0;
@@ -378,6 +397,8 @@ namespace TelemoteTray
         {
             this._cloud = false;
             LogServices.log("Mark Cloud Off.");
+            this.cloudonbutton.Enabled = true;
+            this.cloudoffbutton.Enabled = false;
             this.optionChnaged ^= 4;
             this.applyChanged ^= 4;
             this.Savebutton.Enabled = this.optionChnaged > 0;
@@ -678,6 +699,9 @@ namespace TelemoteTray
             this.sftponbutton = new System.Windows.Forms.Button();
             this.displayoffbutton = new System.Windows.Forms.Button();
             this.displayonbutton = new System.Windows.Forms.Button();
+            this.label4 = new System.Windows.Forms.Label();
+            this.cloudonbutton = new System.Windows.Forms.Button();
+            this.cloudoffbutton = new System.Windows.Forms.Button();
             this.applybutton = new System.Windows.Forms.Button();
             this.cancelbutton = new System.Windows.Forms.Button();
             this.Savebutton = new System.Windows.Forms.Button();
@@ -783,6 +807,35 @@ namespace TelemoteTray
             this.displayonbutton.Text = "On";
             this.displayonbutton.UseVisualStyleBackColor = true;
             this.displayonbutton.Click += new System.EventHandler(this.button6_Click);
+            // 
+            // label4
+            // 
+            this.label4.AutoSize = true;
+            this.label4.Location = new System.Drawing.Point(19, 287);
+            this.label4.Name = "label4";
+            this.label4.Size = new System.Drawing.Size(34, 13);
+            this.label4.TabIndex = 3;
+            this.label4.Text = "Cloud";
+            // 
+            // cloudonbutton
+            // 
+            this.cloudonbutton.Location = new System.Drawing.Point(72, 282);
+            this.cloudonbutton.Name = "cloudonbutton";
+            this.cloudonbutton.Size = new System.Drawing.Size(44, 23);
+            this.cloudonbutton.TabIndex = 10;
+            this.cloudonbutton.Text = "On";
+            this.cloudonbutton.UseVisualStyleBackColor = true;
+            this.cloudonbutton.Click += new System.EventHandler(this.button8_Click);
+            // 
+            // cloudoffbutton
+            // 
+            this.cloudoffbutton.Location = new System.Drawing.Point(129, 282);
+            this.cloudoffbutton.Name = "cloudoffbutton";
+            this.cloudoffbutton.Size = new System.Drawing.Size(44, 23);
+            this.cloudoffbutton.TabIndex = 11;
+            this.cloudoffbutton.Text = "Off";
+            this.cloudoffbutton.UseVisualStyleBackColor = true;
+            this.cloudoffbutton.Click += new System.EventHandler(this.button7_Click);
             // 
             // applybutton
             // 
@@ -979,6 +1032,9 @@ namespace TelemoteTray
             this.Controls.Add(this.Savebutton);
             this.Controls.Add(this.cancelbutton);
             this.Controls.Add(this.applybutton);
+            this.Controls.Add(this.cloudoffbutton);
+            this.Controls.Add(this.cloudonbutton);
+            this.Controls.Add(this.label4);
             this.Controls.Add(this.displayoffbutton);
             this.Controls.Add(this.displayonbutton);
             this.Controls.Add(this.sftpoffbutton);
