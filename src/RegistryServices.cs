@@ -1,6 +1,5 @@
 namespace TelemoteTray
 {
-    using System;
     using Microsoft.Win32;
 
     /// <summary>

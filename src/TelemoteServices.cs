@@ -1,6 +1,5 @@
 namespace TelemoteTray
 {
-    using System;
     using System.Diagnostics;
 
     /// <summary>
