@@ -245,7 +245,7 @@ namespace TelemoteTray
             cb_db.SelectedItem = db_mode;
 
             // Add and Remove start disabled. They are enabled by choosing a mode, selecting a user
-            // or typing in the user or password box.
+            // or typing in the user or password box; Add only while the user box holds a name.
             b_lb_del.Enabled = false;
             b_lb_add.Enabled = false;
             if (db_mode == "Windows AD")
@@ -568,7 +568,7 @@ namespace TelemoteTray
                 this.tb_p1.Text = db_p;
 
                 this.lb_access_u.Enabled = true;
-                b_lb_add.Enabled = true;
+                enableAddUser();
                 b_lb_del.Enabled = true;
 
                 tb_u1.Focus();
@@ -628,8 +628,8 @@ namespace TelemoteTray
             db_p = tb_p1.Text;
             tb_u1.Text = "";
             tb_p1.Text = "";
-            // Clearing the boxes above re-enabled Add through TextChanged, so it is disabled only
-            // after they are cleared.
+            // Disabled only after the boxes are cleared, since clearing them fires TextChanged,
+            // which sets Add.
             b_lb_add.Enabled = false;
             b_lb_del.Enabled = false;
             // Clearing the selection fires SelectedIndexChanged with a null item, which only
@@ -640,7 +640,7 @@ namespace TelemoteTray
 
         void enableAddUser()
         {
-            b_lb_add.Enabled = true;
+            b_lb_add.Enabled = tb_u1.Text != "";
         }
 
         private void b_lb_del_Click(object sender, EventArgs e)
@@ -658,7 +658,7 @@ namespace TelemoteTray
             tb_u1.Text = "";
             tb_p1.Text = "";
             // Disabled after the boxes are cleared, since clearing them fires TextChanged, which
-            // enables Add.
+            // sets Add.
             b_lb_del.Enabled = false;
             b_lb_add.Enabled = false;
             cancelbutton.Select();

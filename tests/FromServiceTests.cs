@@ -257,12 +257,18 @@ namespace TelemoteTray.Tests
         }
 
         [Fact]
-        public void CloudOffLogsOutAndRestarts()
+        public void ApplyKeepsTheCloudLoginAndCloudOffLogsOutAndRestarts()
         {
             RegistryServices.write(RegistryServices.TELEMOTE_KEY, "cloud", "YES");
             FormMain.userLoggedIn = true;
             FormMain.setUIInCloudState();
             FromService form = Open();
+            Click(form, "applybutton");
+            Assert.True(FormMain.userLoggedIn);
+            Assert.Equal("Mode: Cloud", Mode());
+            Assert.Equal("", NetCalls());
+
+            form = Open();
             Assert.True(Get<Button>(form, "cloudoffbutton").Enabled);
             Click(form, "cloudoffbutton");
             Click(form, "applybutton");
