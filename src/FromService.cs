@@ -116,11 +116,9 @@ namespace TelemoteTray
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedSingle;
             this.Savebutton.Enabled = false;
             this.applybutton.Enabled = false;
-            // Each variable holds the key it reads, not the one its name suggests. "ssh" drives
-            // the SSH buttons, "sftp" the SFTP buttons and "display" the Display buttons below.
-            string displaystatus = RegistryServices.read(RegistryServices.TELEMOTE_KEY, "ssh");
-            string sshstatus = RegistryServices.read(RegistryServices.TELEMOTE_KEY, "sftp");
-            string sftpstatus = RegistryServices.read(RegistryServices.TELEMOTE_KEY, "display");
+            string sshstatus = RegistryServices.read(RegistryServices.TELEMOTE_KEY, "ssh");
+            string sftpstatus = RegistryServices.read(RegistryServices.TELEMOTE_KEY, "sftp");
+            string displaystatus = RegistryServices.read(RegistryServices.TELEMOTE_KEY, "display");
             string cloud = RegistryServices.read(RegistryServices.TELEMOTE_KEY, "cloud");
             telemote_access = RegistryServices.read(RegistryServices.TELEMOTE_KEY, "telemote_access");
 
@@ -166,7 +164,7 @@ namespace TelemoteTray
             }
             // A missing or empty value counts as on. The comparison ignores case, so "yes" and
             // "YES" both turn the service on.
-            if (displaystatus == null || displaystatus.Length == 0 || displaystatus.ToUpper() == "YES")
+            if (sshstatus == null || sshstatus.Length == 0 || sshstatus.ToUpper() == "YES")
             {
                 this.sshonbutton.Enabled = false;
                 this.sshoffbutton.Enabled = true;
@@ -178,7 +176,7 @@ namespace TelemoteTray
                 this.sshoffbutton.Enabled = false;
             }
 
-            if (sshstatus == null || sshstatus.Length == 0 || sshstatus.ToUpper() == "YES")
+            if (sftpstatus == null || sftpstatus.Length == 0 || sftpstatus.ToUpper() == "YES")
             {
                 this.sftponbutton.Enabled = false;
                 this.sftpoffbutton.Enabled = true;
@@ -190,7 +188,7 @@ namespace TelemoteTray
                 this.sftpoffbutton.Enabled = false;
             }
 
-            if (sftpstatus == null || sftpstatus.Length == 0 || sftpstatus.ToUpper() == "YES")
+            if (displaystatus == null || displaystatus.Length == 0 || displaystatus.ToUpper() == "YES")
             {
                 this.displayonbutton.Enabled = false;
                 this.displayoffbutton.Enabled = true;
