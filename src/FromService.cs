@@ -548,8 +548,7 @@ namespace TelemoteTray
                 }
                 while (value >= 4294000000u);
             }
-            String gen = (value % 1000000u).ToString("D6");
-            tb_pin.Text = gen;
+            tb_pin.Text = (value % 1000000u).ToString("D6");
             tb_pin.Focus();
         }
 
